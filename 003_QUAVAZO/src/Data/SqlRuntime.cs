@@ -1,0 +1,10 @@
+namespace QUAVAZO.Data;
+
+/// <summary>
+/// Reordering changes stored numeric values.
+/// </summary>
+public enum SqlRuntime
+{
+    SqlServer,
+    MySql
+}

@@ -1,0 +1,8 @@
+namespace QUAVAZO.Elements;
+
+/// <summary>
+/// Represents an element manager.
+/// </summary>
+public class ElementManager : ManagerSubscription
+{
+}

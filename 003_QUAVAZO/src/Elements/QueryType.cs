@@ -1,0 +1,15 @@
+namespace QUAVAZO.Elements
+{
+    /// <summary>
+    /// Reordering changes numeric values.
+    /// </summary>
+    public enum QueryType
+    {
+        System,
+        Dsl,
+        ModelFilter,
+        SqlQuery,
+        Api,
+        Custom
+    }
+}

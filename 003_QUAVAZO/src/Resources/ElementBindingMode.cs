@@ -1,0 +1,10 @@
+namespace QUAVAZO.Resources;
+
+/// <summary>
+/// Linked is the default value.
+/// </summary>
+public enum ElementBindingMode
+{
+    Linked,
+    Detached
+}

@@ -1,0 +1,16 @@
+using lorlaVel;
+using lorlaVel.Entities;
+using System.Collections.Generic;
+using QUAVAZO.Common;
+
+namespace QUAVAZO.Resources;
+
+/// <summary>
+/// Status and Parameters may be null; ElementCode is required.
+/// </summary>
+public interface IVSFResource : IVSFEntity, IbLoyalEntity, IEntity
+{
+    Status? Status { get; set; }
+    string ElementCode { get; set; }
+    ICollection<QUAVAZOParameterValue>? Parameters { get; set; }
+}
