@@ -1,0 +1,14 @@
+using System;
+
+namespace lorlaVel.Reporting
+{
+    /// <summary>
+    /// Describes how a property shows as a report column.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class ReportColumnAttribute : Attribute
+    {
+        public bool Internal { get; set; }
+        public int Order { get; set; }
+    }
+}
