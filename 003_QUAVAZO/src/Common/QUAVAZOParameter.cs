@@ -24,7 +24,7 @@ public class QUAVAZOParameter : IFieldTypeReference
     public string Code { get; set; } = null!;
     public string? Label { get; set; }
     public string? HelpText { get; set; }
-    public FieldType Type { get; set; } = null!;
+    public FieldType Type { get; set; }
     public string? Target { get; set; }
     public string? Field { get; set; }
     public FieldFormat? Format { get; set; }

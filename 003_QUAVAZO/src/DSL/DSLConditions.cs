@@ -89,7 +89,7 @@ namespace QUAVAZO.DSL
         /// does not pass its own resolver.
         /// </summary>
         private static readonly Lazy<ITemplateResolver> DefaultResolver = new(
-            () => new HandlebarsTemplateResolver(enableAggregations: false));
+            () => new HandlebarsTemplateResolver());
 
         /// <summary>
         /// Extracts field names referenced in the DSL conditions using default resolver.

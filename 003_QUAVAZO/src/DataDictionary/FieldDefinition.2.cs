@@ -15,7 +15,7 @@ namespace QUAVAZO.DataDictionary
 	/// Identity is the Code alone: same code means equal, same hash and CompareTo 0, whatever the
 	/// other properties hold.
 	/// </summary>
-	public class FieldDefinition : IFieldDefinition, IComparable, IComparable<FieldDefinition>, IEquatable<FieldDefinition>
+	public partial class FieldDefinition : IFieldDefinition, IComparable, IComparable<FieldDefinition>, IEquatable<FieldDefinition>
 	{
 		public FieldDefinition() { }
 

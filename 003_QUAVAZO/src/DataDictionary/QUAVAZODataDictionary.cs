@@ -224,11 +224,11 @@ public class QUAVAZODataDictionary : QUAVAZOEntity, IDataDictionary
             var dotIdx = kvp.Key.IndexOf('.');
             // Must run before the main loop so the rewritten references take the entity path
             // below. An explicit Entity or Source is never overwritten.
-            if (dotIdx > 0 && fieldRef.Source == Common.FieldSource.None && fieldRef.Entity == null)
+            if (dotIdx > 0 && fieldRef.Source == FieldSource.Property && fieldRef.Entity == null)
             {
                 fieldRef.Entity = kvp.Key.Substring(0, dotIdx);
                 fieldRef.EntityField = kvp.Key.Substring(dotIdx + 1);
-                fieldRef.Source = Common.FieldSource.Entity;
+                fieldRef.Source = FieldSource.Entity;
             }
         }
 
@@ -238,12 +238,12 @@ public class QUAVAZODataDictionary : QUAVAZOEntity, IDataDictionary
 
             // Each reference is routed by Source. References updated by the pre-pass arrive here
             // as Entity-sourced.
-            if (fieldRef.Source == Common.FieldSource.Computed)
+            if (fieldRef.Source == FieldSource.Computed)
             {
                 // Computed field — requires inline Type, no dictionary lookup
                 resolved += ResolveComputedField(kvp.Key, fieldRef);
             }
-            else if (fieldRef.Source == Common.FieldSource.Entity || fieldRef.Source == Common.FieldSource.Collection)
+            else if (fieldRef.Source == FieldSource.Entity || fieldRef.Source == FieldSource.Collection)
             {
                 // Entity-sourced or collection field — validate Entity, defer EntityField resolution
                 resolved += ResolveEntitySourcedField(kvp.Key, fieldRef);
@@ -269,7 +269,7 @@ public class QUAVAZODataDictionary : QUAVAZOEntity, IDataDictionary
                     fieldRef.Entity = fieldRef.Code;
                     // Rewrites the reference in place. A later call on the same map will take the
                     // entity branch directly.
-                    fieldRef.Source = Common.FieldSource.Entity;
+                    fieldRef.Source = FieldSource.Entity;
                     resolved += ResolveEntitySourcedField(kvp.Key, fieldRef);
                 }
                 else

@@ -8,7 +8,7 @@ namespace QUAVAZO.Resources;
 /// <summary>
 /// Status and Parameters may be null; ElementCode is required.
 /// </summary>
-public interface IVSFResource : IVSFEntity, IbLoyalEntity, IEntity
+public interface IVSFResource : IVSFEntity, IlorlaVelEntity, IEntity
 {
     Status? Status { get; set; }
     string ElementCode { get; set; }

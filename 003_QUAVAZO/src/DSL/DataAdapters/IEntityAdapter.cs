@@ -9,9 +9,9 @@ public interface IEntityAdapter
 {
     string EntityName { get; }
 
-    Task<(bool, object?)> TryGetAsync(object current, IFieldReference field);
+    Task<(bool Success, object? Value)> TryGetAsync(object current, IFieldReference field);
 
-    Task<(bool, object?)> TryGetEntityAsync(object root);
+    Task<(bool Success, object? Value)> TryGetEntityAsync(object root);
 
-    Task<(bool, object?)> TryGetEntityAsync(EntityIdentity identity);
+    Task<(bool Success, object? Value)> TryGetEntityAsync(EntityIdentity identity);
 }

@@ -14,9 +14,9 @@ public interface IEntityAdapterRegistry
     /// <summary>
     /// Resolves an entity by name from the root and reads one field from it.
     /// </summary>
-    Task<(bool, object?)> TryResolveAsync(object root, string entityName, string fieldName);
+    Task<(bool Success, object? Value)> TryResolveAsync(object root, string entityName, string fieldName);
 
-    Task<(bool, object?)> TryResolveEntityAsync(object root, string entityName);
+    Task<(bool Success, object? Value)> TryResolveEntityAsync(object root, string entityName);
 
-    Task<(bool, object?)> TryResolveEntityAsync(EntityIdentity identity);
+    Task<(bool Success, object? Value)> TryResolveEntityAsync(EntityIdentity identity);
 }

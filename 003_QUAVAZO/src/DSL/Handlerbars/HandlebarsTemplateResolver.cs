@@ -65,14 +65,14 @@ public sealed class HandlebarsTemplateResolver : ITemplateResolver
                 // Emit the tag name wrapped in mustaches for any unresolved
                 // single-mustache tag (e.g. {{Variables.Unknown}}).
                 cfg.RegisterMissingHelperHook(
-                    new HandlebarsReturnWithOptionsHelper((in HelperOptions options, in Context ctx, in Arguments args) => $"{{{{{options.Name}}}}}"),
+                    new HandlebarsReturnWithOptionsHelper((in HelperOptions options, in HandlebarsDotNet.Context ctx, in Arguments args) => $"{{{{{options.Name}}}}}"),
                     new HandlebarsBlockHelper((output, options, ctx, args) => { }));
             }
             else
             {
                 // In non-passthrough mode, unresolved tags render as empty text.
                 cfg.RegisterMissingHelperHook(
-                    new HandlebarsReturnWithOptionsHelper((in HelperOptions options, in Context ctx, in Arguments args) => string.Empty),
+                    new HandlebarsReturnWithOptionsHelper((in HelperOptions options, in HandlebarsDotNet.Context ctx, in Arguments args) => string.Empty),
                     new HandlebarsBlockHelper((output, options, ctx, args) => { }));
             }
         }

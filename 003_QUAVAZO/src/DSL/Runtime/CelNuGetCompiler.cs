@@ -20,7 +20,7 @@ namespace QUAVAZO.DSL.Runtime
             // An empty descriptor array is passed when none are given, so the same constructor is
             // always used.
             FileDescriptor[] freshFds = spec.FileDescriptors?.ToArray() ?? Array.Empty<FileDescriptor>();
-            env = new CelEnvironment(freshFds);
+            env = new CelEnvironment(freshFds, null);
 
             // Register custom functions
             foreach (var fn in spec.Funcs)

@@ -5,7 +5,7 @@ namespace QUAVAZO.Elements.UI;
 /// <summary>
 /// Chooses an editor from the value of ConditionField; DefaultEditor covers unmatched values.
 /// </summary>
-public class ConditionalEdtor
+public partial class ConditionalEdtor
 {
     /// <summary>
     /// True if the editor should change based on some state of an operational resource.

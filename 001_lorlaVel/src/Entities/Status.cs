@@ -1,0 +1,8 @@
+namespace lorlaVel.Entities
+{
+    public enum Status
+    {
+        Active,
+        Inactive
+    }
+}
