@@ -176,6 +176,10 @@ namespace QUAVAZO.DSL.Runtime
             if (value is IMessage protoMessage)
                 return ConvertProtobufToDictionary(protoMessage, lowercaseStrings);
 
+            // Nested dictionaries become case-insensitive too, like the top-level entity
+            if (value is IDictionary<string, object?> dict)
+                return MakeCaseInsensitive(dict, lowercaseStrings);
+
             // Handle collections
             if (value is IEnumerable enumerable && value is not IDictionary)
             {
