@@ -32,7 +32,8 @@ namespace Newtonsoft.Json.Schema.Generation
                 DefaultReferenceTypeNullHandling = DefaultRequired is Required.Default or Required.AllowNull
                     ? global::NJsonSchema.Generation.ReferenceTypeNullHandling.Null
                     : global::NJsonSchema.Generation.ReferenceTypeNullHandling.NotNull,
-                SchemaType = global::NJsonSchema.SchemaType.JsonSchema
+                SchemaType = global::NJsonSchema.SchemaType.JsonSchema,
+                FlattenInheritanceHierarchy = true
             };
             return new JSchema(new global::NJsonSchema.Generation.JsonSchemaGenerator(settings).Generate(type));
         }

@@ -428,6 +428,10 @@ namespace QUAVAZO.Converters
                     writer.WritePropertyName("schemaManifest");
                     serializer.Serialize(writer, schemaManifest);
                     break;
+                case SchemaDefinition schema:
+                    writer.WritePropertyName("schema");
+                    serializer.Serialize(writer, schema);
+                    break;
                 case QUAVAZODataDictionary dataDictionary:
                     // Only the first non-empty dictionary section is written, matching ReadJson,
                     // which reads one section per document.
@@ -450,6 +454,11 @@ namespace QUAVAZO.Converters
                     {
                         writer.WritePropertyName("fields");
                         serializer.Serialize(writer, dataDictionary.Fields);
+                    }
+                    else if (dataDictionary.Functions?.Count > 0)
+                    {
+                        writer.WritePropertyName("functions");
+                        serializer.Serialize(writer, dataDictionary.Functions);
                     }
                     else if (dataDictionary.Entities?.Count > 0)
                     {
