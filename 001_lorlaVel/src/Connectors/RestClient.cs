@@ -37,7 +37,8 @@ namespace lorlaVel.Connectors
 
         /// <summary>
         /// Sends a GET with the given headers and access key, and reads the body as T: a string as
-        /// it is, anything else as JSON. An error status throws HttpRequestException.
+        /// it is, anything else as JSON. Not found gives default(T); another error status throws
+        /// HttpRequestException.
         /// </summary>
         public async Task<T> GetAsync<T>(RestRequest request, IDictionary<string, string> headers, string accessKey)
         {
@@ -50,6 +51,8 @@ namespace lorlaVel.Connectors
                     message.Headers.Add(header.Key, header.Value);
 
             using var response = await _httpClient.SendAsync(message).ConfigureAwait(false);
+            if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
+                return default;
             response.EnsureSuccessStatusCode();
             var body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
