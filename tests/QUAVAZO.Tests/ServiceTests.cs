@@ -3,6 +3,7 @@ using Newtonsoft.Json.Linq;
 using QUAVAZO.DataDictionary;
 using QUAVAZO.DSL.DataAdapters.GraphQLAdapter;
 using QUAVAZO.Security;
+using Tests;
 using Xunit;
 
 namespace QUAVAZO.Tests;

@@ -1,8 +1,11 @@
+using System;
 using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 
-namespace QUAVAZO.Tests;
+namespace Tests;
 
 /// <summary>Starts a stand-in of stubs/ on a free port of 127.0.0.1 and stops it when disposed.</summary>
 public sealed class StandIn : IDisposable
@@ -19,8 +22,11 @@ public sealed class StandIn : IDisposable
         // The test runs from tests/<project>/bin/<configuration>/<framework>/.
         var output = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/'));
         var root = output.Parent!.Parent!.Parent!.Parent!.Parent!.FullName;
-        var dll = Path.Combine(root, "stubs", name, "bin", output.Parent.Name, output.Name, name + ".dll");
-        _process = Process.Start(new ProcessStartInfo("dotnet") { ArgumentList = { dll, Port.ToString(), Path.Combine(AppContext.BaseDirectory, "data", dataFile) } })!;
+        var dll = Path.Combine(root, "stubs", name, "bin", output.Parent.Name, "net10.0", name + ".dll");
+        var data = Path.Combine(AppContext.BaseDirectory, "data", dataFile);
+        var start = new ProcessStartInfo("dotnet", $"\"{dll}\" {Port} \"{data}\"") { UseShellExecute = false };
+        start.EnvironmentVariables["Logging__LogLevel__Default"] = "Warning";
+        _process = Process.Start(start)!;
 
         for (var tries = 0; ; tries++)
         {
