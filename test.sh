@@ -3,7 +3,8 @@
 # tests under Mono and Xvfb with the xunit console runner.
 set -euo pipefail
 cd "$(dirname "$0")"
-dotnet test lorlaVel.slnx
+dotnet build lorlaVel.slnx
+dotnet test lorlaVel.slnx --no-build
 packages="$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')"
 MONO_IOMAP=all xvfb-run -a mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
     tests/LogViewer.Tests/bin/Debug/net48/LogViewer.Tests.dll

@@ -33,7 +33,7 @@ public class DslTests
     [InlineData("SUM(account.orders, 'Total') == 15.0")]
     [InlineData("sum(account.Orders, 'total') > 14.0 && count(account.orders) == 2")]
     [InlineData("AVG(account.orders, 'Total') == 7.5 && MIN(account.orders, 'Total') == 4.5 && MAX(account.orders, 'Total') == 10.5")]
-    [InlineData("ContainsAny(account.tags, ['VIP', 'old']) && !ContainsAll(account.tags, ['vip', 'old']) && Contains(account.tags, 'new')")]
+    [InlineData("ANY(account.tags) && ContainsAny(account.tags, ['VIP', 'old']) && !ContainsAll(account.tags, ['vip', 'old']) && Contains(account.tags, 'new')")]
     [InlineData("DAYS_SINCE(CURRENT_DATE_OFFSET('days', -3)) == 3 && DAYS_UNTIL(current_date_offset(12)) > 360 && DAYS_SINCE(GetStartDateFromPeriod('weekly', 2)) == 14")]
     [InlineData("account.tier == param.tier && SUM(account.orders, 'Total') > param.minimum && tier == 'GOLD'")]
     public void Evaluate_CustomFunctionsAndParameters(string expression)
