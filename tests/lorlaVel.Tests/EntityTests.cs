@@ -86,6 +86,24 @@ public class EntityTests
     }
 
     [Fact]
+    public void ExpandableEntity_ItemIsAnOrdinaryCustomField()
+    {
+        var product = NewProduct();
+        product["item"] = "crate";
+        Assert.True(product.TryGetProperty("ITEM", out var item));
+        Assert.Equal("crate", item);
+        var copy = new Product();
+        copy.LoadFrom(product);
+        Assert.Equal("crate", copy["Item"]);
+
+        var newtonsoft = Newtonsoft.Json.JsonConvert.DeserializeObject<Product>(Newtonsoft.Json.JsonConvert.SerializeObject(product));
+        Assert.Equal("crate", newtonsoft["item"]?.ToString());
+        var options = new System.Text.Json.JsonSerializerOptions { Converters = { new ExpandableEntitySystemTextJsonConverter() } };
+        var systemText = System.Text.Json.JsonSerializer.Deserialize<Product>(System.Text.Json.JsonSerializer.Serialize(product, options), options);
+        Assert.Equal("crate", systemText["item"]?.ToString());
+    }
+
+    [Fact]
     public void Weight_AddsConvertsAndCompares()
     {
         var sum = new Weight(1m, WeightUnit.Kilograms) + new Weight(2.2046m, WeightUnit.Pounds);
@@ -110,6 +128,16 @@ public class EntityTests
     }
 
     [Fact]
+    public void TypedNameValuePair_KeepsValueTypesThroughNewtonsoftJson()
+    {
+        var count = Newtonsoft.Json.JsonConvert.SerializeObject(new TypedNameValuePair<int>("count", 42));
+        var price = Newtonsoft.Json.JsonConvert.SerializeObject(new TypedNameValuePair<decimal>("price", 9.5m));
+
+        Assert.Equal(42, Newtonsoft.Json.JsonConvert.DeserializeObject<TypedNameValuePair<int>>(count).Value);
+        Assert.Equal(9.5m, Newtonsoft.Json.JsonConvert.DeserializeObject<TypedNameValuePair<decimal>>(price).Value);
+    }
+
+    [Fact]
     public void CollectionExtensions_WorkAndGuardArguments()
     {
         var list = new List<int> { 1, 2 };
@@ -118,6 +146,8 @@ public class EntityTests
         Assert.Equal(2, list.IndexOf(i => i == 3));
         list.TruncateAt(1);
         Assert.Equal(new[] { 1 }, list);
+        list.TruncateAt(-1);
+        Assert.Empty(list);
 
         var (selected, other) = new[] { 1, 2, 3, 4 }.SplitList(i => i % 2 == 0);
         Assert.Equal(new[] { 2, 4 }, selected);

@@ -362,7 +362,8 @@ namespace lorlaVel.Entities
                 var result = new Dictionary<string, PropertyInfo>(StringComparer.OrdinalIgnoreCase);
                 foreach (var p in t.GetProperties(BindingFlags.Instance | BindingFlags.Public))
                 {
-                    result[p.Name] = p;
+                    if (p.GetIndexParameters().Length == 0)
+                        result[p.Name] = p;
                 }
                 return result;
             });
@@ -446,8 +447,8 @@ namespace lorlaVel.Entities
         /// <returns></returns>
         protected bool GetStandardProperty(string name, out object result)
         {
-            // Matching ignores case, and any public readable instance property counts, including
-            // those listed in the excluded set.
+            // Matching ignores case, and any public readable instance property counts, indexers
+            // aside, including those listed in the excluded set.
             var prop = GetCachedPropertyInfo(InstanceType, name);
             if (prop != null && prop.CanRead)
             {

@@ -80,7 +80,8 @@ namespace lorlaVel.Entities
                 {
                     // The custom-field containers are left out so that a JSON key with one of
                     // these names is never bound as an ordinary property.
-                    if (prop.Name != nameof(ExpandableEntity.CustomFields) &&
+                    if (prop.GetIndexParameters().Length == 0 &&
+                        prop.Name != nameof(ExpandableEntity.CustomFields) &&
                         prop.Name != "CustomFieldList" &&
                         prop.Name != "ExtensionData" &&
                         prop.Name != "NewtonsoftExtensionData")
@@ -103,7 +104,7 @@ namespace lorlaVel.Entities
                 var props = new Dictionary<string, PropertyInfo>(StringComparer.OrdinalIgnoreCase);
                 foreach (var prop in t.GetProperties(BindingFlags.Public | BindingFlags.Instance))
                 {
-                    if (prop.CanWrite &&
+                    if (prop.CanWrite && prop.GetIndexParameters().Length == 0 &&
                         prop.Name != nameof(ExpandableEntity.CustomFields) &&
                         prop.Name != "CustomFieldList" &&
                         prop.Name != "ExtensionData" &&

@@ -54,7 +54,8 @@ namespace lorlaVel.Entities
                 var names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                 foreach (var prop in t.GetProperties(BindingFlags.Public | BindingFlags.Instance))
                 {
-                    if (prop.Name != nameof(ExpandableEntity.CustomFields) &&
+                    if (prop.GetIndexParameters().Length == 0 &&
+                        prop.Name != nameof(ExpandableEntity.CustomFields) &&
                         prop.Name != "CustomFieldList")
                     {
                         names.Add(prop.Name);
@@ -71,7 +72,7 @@ namespace lorlaVel.Entities
                 var props = new Dictionary<string, PropertyInfo>(StringComparer.OrdinalIgnoreCase);
                 foreach (var prop in t.GetProperties(BindingFlags.Public | BindingFlags.Instance))
                 {
-                    if (prop.CanWrite &&
+                    if (prop.CanWrite && prop.GetIndexParameters().Length == 0 &&
                         prop.Name != nameof(ExpandableEntity.CustomFields) &&
                         prop.Name != "CustomFieldList")
                     {

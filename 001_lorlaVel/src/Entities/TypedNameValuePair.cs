@@ -25,16 +25,15 @@ namespace lorlaVel.Entities
         {
             get
             {
-                // Deserializes only while _value is null, so a value that legitimately
-                // deserializes to null is parsed again on every read.
-                if (_value == null)
+                // A payload that was set is parsed once, on the first read after it.
+                if (_serializedValue != null)
                 {
-                    if (_serializedValue != null)
-                        this._value = (T) JsonConvert.DeserializeObject(this._serializedValue, this.ValueType);
+                    this._value = (T) JsonConvert.DeserializeObject(this._serializedValue, this.ValueType);
+                    _serializedValue = null;
                 }
                 return this._value;
             }
-            set { _value = value; }
+            set { _value = value; _serializedValue = null; }
         }
 
         /// <summary>

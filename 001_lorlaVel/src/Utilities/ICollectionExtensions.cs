@@ -78,7 +78,7 @@ namespace lorlaVel.Utilities
         /// </summary>
         public static void TruncateAt<T>(this IList<T> list, int index)
         {
-            for (var i = list.Count - 1; i >= index; i--)
+            for (var i = list.Count - 1; i >= Math.Max(index, 0); i--)
                 list.RemoveAt(i);
         }
     }
