@@ -33,6 +33,7 @@ public class ConfigTests
                     foreach (var e in part.EnumTypes) dictionary.EnumTypes[e.Key] = e.Value;
                     foreach (var f in part.Fields) dictionary.Fields[f.Key] = f.Value;
                     foreach (var e in part.Entities) dictionary.Entities[e.Key] = e.Value;
+                    foreach (var v in part.SystemVariables) dictionary.SystemVariables[v.Key] = v.Value;
                     break;
                 case QUAVAZOElement element:
                     if (!solution.Elements.TryGetValue(doc.Config.Type, out var list))
@@ -136,6 +137,17 @@ public class ConfigTests
         solution = Solution();
         solution.GetElementByElementCode("orderSource").DerivesFrom = "nowhere";
         Assert.Contains("'nowhere' not found", Assert.Throws<QUAVAZOException>(solution.ResolveSolution).Message);
+    }
+
+    [Fact]
+    public void DslValidator_AcceptsReferencesInAnyCaseAndParameters()
+    {
+        var response = new ValidationResponse();
+        new DslValidator(Solution().DataDictionary).ValidateConditions(new DSLConditions
+        {
+            All = { "order.total > 1", "today.year > 2000", "Order.total > param.min" }
+        }, "rule", response);
+        Assert.Equal(0, response.ErrorCount);
     }
 
     [Fact]

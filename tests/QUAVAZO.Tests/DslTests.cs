@@ -42,6 +42,16 @@ public class DslTests
     }
 
     [Fact]
+    public void Evaluate_ReadsDictionariesOfAnyValueType()
+    {
+        var context = new QuavazoEvaluationContext()
+            .SetEntity("s", new Dictionary<string, string> { ["city"] = "Oslo" })
+            .SetEntity("shop", new Dictionary<string, object> { ["Address"] = new Dictionary<string, string> { ["City"] = "Oslo" } });
+
+        Assert.True(Engine.EvaluateBool("s.CITY == 'oslo' && shop.address.city == 'oslo'", context));
+    }
+
+    [Fact]
     public void Evaluate_ReportsErrorsByFamily()
     {
         var context = AccountContext();
@@ -81,6 +91,8 @@ public class DslTests
         dictionary.Fields["bal"] = new FieldDefinition("bal", FieldType.Decimal) { Handlebar = "account_balance" };
         var account = new EntityDefinition { Code = "account" };
         account.Fields["bal"] = new FieldReference { Code = "bal" };
+        dictionary.Fields["Count"] = new FieldDefinition("Count", FieldType.Integer) { Handlebar = "visit_count" };
+        account.Fields["Count"] = new FieldReference { Code = "Count" };
         dictionary.Entities["account"] = account;
         dictionary.ResolveFields(account.Fields);
         return dictionary;
@@ -98,6 +110,16 @@ public class DslTests
             new Dictionary<string, object> { ["balance"] = "{{account.bal}}", ["text"] = new[] { "Hi {{Name}}" } }, context);
         Assert.Equal(42, resolved["balance"]);
         Assert.Equal(new object[] { "Hi Ann" }, resolved["text"]);
+    }
+
+    [Fact]
+    public async Task Handlebars_AliasedDictionaryEntriesComeBeforeItsProperties()
+    {
+        var context = new QuavazoEvaluationContext(new ServiceEntityAdapterRegistry(), dataDictionary: Dictionary())
+            .SetEntity("member", new Dictionary<string, object> { ["Count"] = 7, ["Name"] = "Ann" }, "account");
+
+        Assert.Equal("7 7: Count=7 Name=Ann visit_count=7 ",
+            await Engine.ResolveHandlebarsAsync("{{member.Count}} {{member.visit_count}}: {{#each member}}{{@key}}={{this}} {{/each}}", context));
     }
 
     [Fact]
@@ -133,6 +155,15 @@ public class DslTests
             return Task.FromResult<(bool, object?)>((true, new Dictionary<string, object> { ["Age"] = 30L }));
         }
         public Task<(bool Success, object? Value)> TryGetEntityAsync(EntityIdentity identity) => TryGetEntityAsync((object)identity.Value);
+    }
+
+    [Fact]
+    public void AdapterRegistry_FindsTheAdapterOfADefinitionByCode()
+    {
+        var shop = new EntityDefinition { Code = "shop", Name = "Retail shop" };
+        var adapter = new QUAVAZO.DSL.DataAdapters.GraphQLAdapter.GraphQlEntityAdapter(new QUAVAZO.DSL.DataAdapters.GraphQLAdapter.SampleSelectionProvider(), shop);
+
+        Assert.Same(adapter, new ServiceEntityAdapterRegistry().Register(adapter).GetAdapter(shop));
     }
 
     [Fact]

@@ -66,6 +66,9 @@ public class ServiceTests
         Assert.Equal(JObject.Parse("{\"name\":\"Ann\",\"email\":\"ann@example.com\",\"account\":{\"id\":\"a1\"}}"), fetched, JToken.EqualityComparer);
         Assert.Null(await prefetcher.FetchAsync(customer, customer.Fields.Values, new Dictionary<string, object> { ["id"] = "99" }));
 
+        var engine = new QUAVAZO.DSL.Runtime.QuavazoDslEngine(templateResolver: null, spec: null);
+        Assert.True(engine.EvaluateBool("customer.NAME == 'ann' && customer.account.id == 'a1'", new QUAVAZO.DSL.QuavazoEvaluationContext().SetEntity("customer", fetched)));
+
         var adapter = new GraphQlEntityAdapter(new SampleSelectionProvider(), customer);
         var (found, entity) = await adapter.TryGetEntityAsync(new JObject { ["customer"] = fetched });
         Assert.True(found);

@@ -38,7 +38,8 @@ namespace QUAVAZO.DSL
             _aliasToCode = aliasToCode ?? throw new ArgumentNullException(nameof(aliasToCode));
 
             var type = entity.GetType();
-            _propertyCache = _typePropertyCache.GetOrAdd(type, BuildPropertyCache);
+            // A dictionary is read through its entries, never through its own CLR properties.
+            _propertyCache = entity is IDictionary ? new Dictionary<string, PropertyInfo>() : _typePropertyCache.GetOrAdd(type, BuildPropertyCache);
             // Finds a public string-keyed indexer ("Item") if the type has one; null when it does
             // not, which turns off extension-property lookup.
             _indexerProperty = _typeIndexerCache.GetOrAdd(type, t => t.GetProperty("Item", new[] { typeof(string) }));
@@ -72,8 +73,8 @@ namespace QUAVAZO.DSL
         }
 
         /// <summary>
-        /// Lists property names and aliases only. Keys reachable only through the indexer are never
-        /// listed, so Count and enumeration leave them out.
+        /// Lists property names (a dictionary's keys) and aliases only. Other keys reachable only
+        /// through the indexer are never listed, so Count and enumeration leave them out.
         /// </summary>
         public ICollection<string> Keys
         {
@@ -83,6 +84,9 @@ namespace QUAVAZO.DSL
                 var keys = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                 foreach (var key in _propertyCache.Keys)
                     keys.Add(key);
+                if (_entity is IDictionary entries)
+                    foreach (var key in entries.Keys)
+                        keys.Add(key.ToString());
                 foreach (var key in _aliasToCode.Keys)
                     keys.Add(key);
                 return keys;

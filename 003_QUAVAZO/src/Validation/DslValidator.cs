@@ -99,7 +99,7 @@ namespace QUAVAZO.Validation
 				var fieldName = parts[1];
 
 				// Check if the first identifier is a known entity
-				var entity = _dataDictionary.GetEntityDefinition(entityName);
+				var entity = _dataDictionary.Entities.FirstOrDefault(e => e.Key.Equals(entityName, StringComparison.OrdinalIgnoreCase)).Value;
 				if (entity != null)
 				{
 					// Dynamic entities can have any field — skip field-existence checks
@@ -120,11 +120,9 @@ namespace QUAVAZO.Validation
 				}
 				else
 				{
-					// Check if it's a special variable
-					var specialVar = _dataDictionary.GetSpecialVariable(entityName);
-					// Special variables are accepted by their first segment alone; their members
-					// are not checked.
-					if (specialVar != null)
+					// Special variables and the engine's own "param" map are accepted by their first
+					// segment alone; their members are not checked.
+					if (entityName == "param" || _dataDictionary.SystemVariables.Keys.Any(k => k.Equals(entityName, StringComparison.OrdinalIgnoreCase)))
 						continue;
 
 					// Unknown entity — report it

@@ -44,7 +44,7 @@ namespace QUAVAZO.DSL.DataAdapters
         public IEntityAdapter GetAdapter(QUAVAZO.DataDictionary.IEntityDefinition entity)
         {
             if (entity == null) return null;
-            return GetAdapter(entity.Name);
+            return GetAdapter(entity.Code ?? entity.Name);
         }
 
         /// <summary>

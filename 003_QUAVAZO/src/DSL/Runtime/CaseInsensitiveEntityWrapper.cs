@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using Google.Protobuf;
 using Google.Protobuf.Reflection;
+using Newtonsoft.Json.Linq;
 
 namespace QUAVAZO.DSL.Runtime
 {
@@ -40,6 +41,10 @@ namespace QUAVAZO.DSL.Runtime
             // If it's already a dictionary, make it case-insensitive
             if (entity is IDictionary<string, object?> dict)
                 return MakeCaseInsensitive(dict, lowercaseStrings);
+
+            // Other dictionaries and JSON objects are read like the dictionary above
+            if (entity is IDictionary || entity is JToken)
+                return WrapValue(entity, lowercaseStrings);
 
             // If it's a collection, wrap each element
             if (entity is IEnumerable enumerable && entity is not string && entity is not IDictionary)
@@ -176,9 +181,17 @@ namespace QUAVAZO.DSL.Runtime
             if (value is IMessage protoMessage)
                 return ConvertProtobufToDictionary(protoMessage, lowercaseStrings);
 
+            // JSON values (such as a fetched GraphQL result) read like the CLR values they hold
+            if (value is JValue jValue)
+                return WrapValue(jValue.Value, lowercaseStrings);
+            if (value is JObject jObject)
+                return MakeCaseInsensitive(jObject.Properties().ToDictionary(p => p.Name, p => (object?)p.Value), lowercaseStrings);
+
             // Nested dictionaries become case-insensitive too, like the top-level entity
             if (value is IDictionary<string, object?> dict)
                 return MakeCaseInsensitive(dict, lowercaseStrings);
+            if (value is IDictionary entries)
+                return MakeCaseInsensitive(entries.Keys.Cast<object>().ToDictionary(k => k.ToString()!, k => entries[k]), lowercaseStrings);
 
             // Handle collections
             if (value is IEnumerable enumerable && value is not IDictionary)
