@@ -233,7 +233,8 @@ namespace QUAVAZO
                     inSingleQuote = !inSingleQuote;
                 else if (ch == '"' && !inSingleQuote)
                     inDoubleQuote = !inDoubleQuote;
-                else if (ch == '#' && !inSingleQuote && !inDoubleQuote)
+                // As in YAML, a "#" starts a comment only after whitespace.
+                else if (ch == '#' && !inSingleQuote && !inDoubleQuote && char.IsWhiteSpace(line[i - 1]))
                     return i;
             }
             return -1;
@@ -468,14 +469,13 @@ namespace QUAVAZO
         public static DocumentSummary GetDocumentSummary(string yamlContent)
         {
             var summary = new DocumentSummary();
-            var documents = SplitYamlDocuments(yamlContent);
+            // Comments are stripped first, as in ParseYamlDocuments, so a comment alone is no document.
+            var documents = SplitYamlDocuments(StripYamlComments(yamlContent));
 
             foreach (var doc in documents)
             {
                 try
                 {
-                    // This goes straight to the deserializer without stripping comments, unlike
-                    // ParseYamlDocuments.
                     var yamlObj = Deserializer.Deserialize<object>(new StringReader(doc));
                     var jsonDoc = JsonConvert.SerializeObject(yamlObj, QUAVAZOSettings.Json);
                     var config = JsonConvert.DeserializeObject<QUAVAZOConfig>(jsonDoc, QUAVAZOSettings.Json);

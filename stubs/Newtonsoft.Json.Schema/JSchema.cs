@@ -33,7 +33,9 @@ namespace Newtonsoft.Json.Schema.Generation
                     ? global::NJsonSchema.Generation.ReferenceTypeNullHandling.Null
                     : global::NJsonSchema.Generation.ReferenceTypeNullHandling.NotNull,
                 SchemaType = global::NJsonSchema.SchemaType.JsonSchema,
-                FlattenInheritanceHierarchy = true
+                FlattenInheritanceHierarchy = true,
+                // Additional properties stay allowed, as in the package this stands for.
+                AlwaysAllowAdditionalObjectProperties = true
             };
             return new JSchema(new global::NJsonSchema.Generation.JsonSchemaGenerator(settings).Generate(type));
         }

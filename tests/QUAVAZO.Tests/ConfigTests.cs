@@ -64,8 +64,12 @@ public class ConfigTests
         Assert.True(dictionaries[6].ResourceTypes.ContainsKey("Report"));
         var source = Assert.IsType<DataSource>(definitions[8]);
         Assert.Equal("Top {{Limit}} in {{Region}}", source["title"]);
-        Assert.Equal("orderSource", Assert.IsType<QUAVAZOResource>(definitions[10]).ElementCode);
-        Assert.Equal("report.schema.json", Assert.IsType<SchemaDefinition>(definitions[11]).SchemaFile);
+        Assert.Equal("https://books.example/item#details", source["homePage"]);
+        Assert.Equal("<ul>{{#each books}}<li>{{title}}</li>{{/each}}</ul>\n", source["template"]);
+        var resource = Assert.IsType<QUAVAZOResource>(definitions[11]);
+        Assert.Equal("orderSource", resource.ElementCode);
+        Assert.Equal("North", resource.Parameters.Single(p => p.Code == "Region").Value);
+        Assert.Equal("report.schema.json", Assert.IsType<SchemaDefinition>(definitions[12]).SchemaFile);
         Assert.Equal("DataSource: baseSource", docs[8].SourceLabel);
 
         var manifests = QUAVAZOFileManager.ParseYamlDocuments(
@@ -74,7 +78,8 @@ public class ConfigTests
         Assert.Equal("b.yaml", Assert.IsType<SchemaManifest>(manifests[1].Config.Definition).Files[0]);
 
         var summary = QUAVAZOFileManager.GetDocumentSummary(File.ReadAllText(DataFile("elements/sources.yaml")) + "\n---\n" + File.ReadAllText(DataFile("dictionary.yaml")));
-        Assert.Equal(2, summary.Elements);
+        Assert.Equal(3, summary.Elements);
+        Assert.Equal(0, summary.Errors);
         Assert.Equal(1, summary.Resources);
         Assert.Equal(7, summary.DataDictionary);
         Assert.Equal(1, summary.DDEnumTypes);
@@ -92,6 +97,7 @@ public class ConfigTests
         Assert.Contains("in 'bad.yaml' at line", error.Message);
         Assert.Contains(">> ", error.Message);
         Assert.Throws<FileNotFoundException>(() => QUAVAZOFileManager.ReadAndValidateQUAVAZOFile(DataFile("missing.yaml")));
+        Assert.Null(Assert.Single(QUAVAZOFileManager.ParseYamlDocuments("just text")).Config);
     }
 
     [Fact]
@@ -105,6 +111,13 @@ public class ConfigTests
             Assert.Equal(doc.Config.Definition.GetType(), read.Definition.GetType());
             Assert.Equal(JsonConvert.SerializeObject(doc.Config.Definition, QUAVAZOSettings.Json), JsonConvert.SerializeObject(read.Definition, QUAVAZOSettings.Json));
         }
+
+        var view = new QUAVAZO.Elements.UI.ListView { Code = "books" };
+        view.Editors.Add(new ElementReference { ElementCode = "bookEditor", Parameters = new List<QUAVAZOParameterValue> { new() { Code = "Shelf", Value = "A3" } } });
+        var viewJson = JsonConvert.SerializeObject(new QUAVAZOConfig { quavazoVersion = "1.0", Type = "ListView", Definition = view }, QUAVAZOSettings.Json);
+        var readView = (QUAVAZO.Elements.UI.ListView)JsonConvert.DeserializeObject<QUAVAZOConfig>(viewJson, QUAVAZOSettings.Json).Definition;
+        var shelf = Assert.Single(readView.Editors[0].Parameters);
+        Assert.Equal(("Shelf", "A3"), (shelf.Code, shelf.Value));
     }
 
     [Fact]
@@ -119,6 +132,8 @@ public class ConfigTests
         Assert.Equal("order_total", derived.Fields["Total"].ResolvedField.Handlebar);
         Assert.Equal("DataSource", solution.GetElementTypeByElementCode("orderSource"));
         Assert.Equal("Orders", solution.GetElement<DataSource>("orderSource").Description);
+        Assert.Equal("r m", string.Join(" ", (IEnumerable<object>)derived["tags"]));
+        Assert.Equal("r m l", string.Join(" ", (IEnumerable<object>)solution.GetElementByElementCode("leafSource")["tags"]));
 
         var order = new Dictionary<string, object> { ["Status"] = 3, ["Total"] = 5 };
         solution.DataDictionary.ResolveEntityEnumValues(order, solution.DataDictionary.Entities["Order"].Fields);
@@ -132,7 +147,7 @@ public class ConfigTests
     {
         var solution = Solution();
         solution.GetElementByElementCode("baseSource").DerivesFrom = "orderSource";
-        Assert.Contains("Circular element derivation", Assert.Throws<QUAVAZOException>(solution.ResolveSolution).Message);
+        Assert.Equal("Circular element derivation detected: baseSource -> orderSource -> baseSource", Assert.Throws<QUAVAZOException>(solution.ResolveSolution).Message);
 
         solution = Solution();
         solution.GetElementByElementCode("orderSource").DerivesFrom = "nowhere";
@@ -174,6 +189,9 @@ public class ConfigTests
             "{\"code\":\"topOrders\",\"elementCode\":\"orderSource\",\"parameters\":{\"Region\":\"North\"}}", solution));
         Assert.Equal("Top 10 in North", (string)merged["title"]);
         Assert.Equal("North", (string)merged["parameters"]["Region"]);
+        merged = JObject.Parse(ElementParameterResolver.ApplyElementTemplateMerge(
+            "{\"code\":\"topOrders\",\"elementCode\":\"orderSource\",\"parameters\":[{\"code\":\"Region\",\"value\":\"East\"},\"x\"]}", solution));
+        Assert.Equal("Top 10 in East", (string)merged["title"]);
     }
 
     [Fact]
@@ -182,6 +200,7 @@ public class ConfigTests
         var schema = JObject.Parse(SchemaGenerator.GenerateSchema<DataSource>().ToString());
         Assert.NotNull(schema["properties"]["Code"]);
         Assert.NotNull(schema["properties"]["Parameters"]);
+        Assert.NotEqual(JTokenType.Boolean, schema["additionalProperties"]?.Type);
     }
 
     [Fact]

@@ -136,6 +136,13 @@ namespace lorlaVel.Entities
                  .ToArray());
         }
 
+        /// <summary>
+        /// The converter that the serializer's contract resolver puts on a property, if any.
+        /// </summary>
+        private static JsonConverter GetPropertyConverter(JsonSerializer serializer, Type type, PropertyInfo prop)
+            => (serializer.ContractResolver.ResolveContract(type) as Newtonsoft.Json.Serialization.JsonObjectContract)?
+                .Properties.FirstOrDefault(p => p.UnderlyingName == prop.Name)?.Converter;
+
         public override bool CanConvert(Type objectType)
         {
             return typeof(ExpandableEntity).IsAssignableFrom(objectType);
@@ -165,8 +172,12 @@ namespace lorlaVel.Entities
                         try
                         {
                             // Uses the supplied serializer, so converters registered there,
-                            // including this one, also apply to nested values.
-                            var value = jProp.Value.ToObject(prop.PropertyType, serializer);
+                            // including this one and the property's own, also apply.
+                            var converter = GetPropertyConverter(serializer, objectType, prop);
+                            var propReader = jProp.Value.CreateReader();
+                            var value = converter != null && propReader.Read()
+                                ? converter.ReadJson(propReader, prop.PropertyType, null, serializer)
+                                : jProp.Value.ToObject(prop.PropertyType, serializer);
                             // Use compiled setter - direct field assignment, 10-50x faster
                             var setter = ExpandableEntity.GetCompiledSetter(objectType, prop);
                             setter(instance, value);
@@ -249,7 +260,11 @@ namespace lorlaVel.Entities
                         // The C# property name is written as-is. Naming strategies and
                         // JsonProperty names are not applied here.
                         writer.WritePropertyName(prop.Name);
-                        serializer.Serialize(writer, propValue);
+                        var converter = GetPropertyConverter(serializer, valueType, prop);
+                        if (converter != null && propValue != null)
+                            converter.WriteJson(writer, propValue, serializer);
+                        else
+                            serializer.Serialize(writer, propValue);
                     }
                 }
                 catch

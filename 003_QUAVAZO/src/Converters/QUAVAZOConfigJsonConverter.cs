@@ -27,6 +27,13 @@ namespace QUAVAZO.Converters
             bool hasExistingValue,
             JsonSerializer serializer)
         {
+            // A null or scalar document holds no config: its null reaches the callers' checks.
+            if (reader.TokenType != JsonToken.StartObject)
+            {
+                reader.Skip();
+                return null;
+            }
+
             var jObject = JObject.Load(reader);
 
             var quavazoHeader = new QUAVAZOConfig

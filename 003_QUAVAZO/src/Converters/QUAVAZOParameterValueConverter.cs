@@ -59,9 +59,15 @@ namespace QUAVAZO.Converters
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             // Assumes the value is a List; a single QUAVAZOParameterValue or another collection type
-            // would fail this cast.
+            // would fail this cast. It is written in the object form that ReadJson reads.
             var p = (List<QUAVAZOParameterValue>)value;
-            serializer.Serialize(writer, p);
+            writer.WriteStartObject();
+            foreach (var parameter in p)
+            {
+                writer.WritePropertyName(parameter.Code);
+                serializer.Serialize(writer, parameter.Value);
+            }
+            writer.WriteEndObject();
         }
     }
 }

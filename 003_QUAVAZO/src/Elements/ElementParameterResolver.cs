@@ -553,12 +553,11 @@ public static class ElementParameterResolver
         // List format: [ { "code": "key", "value": "value" }, ... ]
         else if (paramsToken is JArray paramsList)
         {
-            foreach (var item in paramsList)
+            // Non-object array items are skipped.
+            foreach (var item in paramsList.OfType<JObject>())
             {
-                // Non-object array items become null here and are skipped because they have no
-                // code.
-                var code = GetPropertyCaseInsensitive(item as JObject, "code")?.ToString();
-                var valueToken = GetPropertyCaseInsensitive(item as JObject, "value");
+                var code = GetPropertyCaseInsensitive(item, "code")?.ToString();
+                var valueToken = GetPropertyCaseInsensitive(item, "value");
 
                 // Items without a code are dropped; an item with a code but no value gets a null
                 // value.

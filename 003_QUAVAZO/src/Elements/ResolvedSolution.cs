@@ -231,8 +231,9 @@ public class ResolvedSolution : lorlaVel.IEntity
     /// </summary>
     private void ResolveDerivation()
     {
-        // Each derived element rebuilds its full chain, so a base shared by several elements is
-        // merged into each of them separately.
+        // Each derived element rebuilds its full chain, but each element is merged with its base
+        // once only, however many chains pass through it.
+        var merged = new HashSet<QUAVAZOElement>(ReferenceEqualityComparer.Instance);
         foreach (var collection in Elements)
         {
             foreach (var element in collection.Value)
@@ -246,7 +247,8 @@ public class ResolvedSolution : lorlaVel.IEntity
                 // Merging starts at index 1 so each level receives the already-merged state of its
                 // parent; for chain A, B, C, B gets A first, then C gets the merged B.
                 for (int i = 1; i < chain.Count; i++)
-                    MergeFromBase(chain[i], chain[i - 1]);
+                    if (merged.Add(chain[i]))
+                        MergeFromBase(chain[i], chain[i - 1]);
             }
         }
 
@@ -275,11 +277,11 @@ public class ResolvedSolution : lorlaVel.IEntity
         while (current.DerivesFrom is not null)
         {
             var baseCode = current.DerivesFrom;
-            // A code seen twice means a loop; the message lists the path from root to the repeated
-            // code, e.g. "A -> B -> A".
+            // A code seen twice means a loop; the message lists the path from the derived element
+            // through its bases to the repeated code, e.g. "A -> B -> A".
             if (!visited.Add(baseCode))
             {
-                var path = string.Join(" -> ", chain.Select(e => e.Code).Reverse()) + " -> " + baseCode;
+                var path = string.Join(" -> ", chain.Select(e => e.Code)) + " -> " + baseCode;
                 throw new QUAVAZOException($"Circular element derivation detected: {path}");
             }
 
