@@ -47,7 +47,7 @@ namespace QUAVAZO.DSL.Runtime
                 return WrapValue(entity, lowercaseStrings);
 
             // If it's a collection, wrap each element
-            if (entity is IEnumerable enumerable && entity is not string && entity is not IDictionary)
+            if (entity is IEnumerable enumerable && entity is not string)
             {
                 var wrappedList = new List<object?>();
                 foreach (var item in enumerable)
@@ -194,7 +194,7 @@ namespace QUAVAZO.DSL.Runtime
                 return MakeCaseInsensitive(entries.Keys.Cast<object>().ToDictionary(k => k.ToString()!, k => entries[k]), lowercaseStrings);
 
             // Handle collections
-            if (value is IEnumerable enumerable && value is not IDictionary)
+            if (value is IEnumerable enumerable)
             {
                 var wrappedList = new List<object?>();
                 foreach (var item in enumerable)
