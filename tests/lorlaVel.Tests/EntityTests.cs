@@ -13,6 +13,20 @@ public class Product : ExpandableEntity
     public int Quantity { get; set; }
 }
 
+public class Parcel : ExpandableEntity
+{
+    public WeightUnit Unit { get; set; }
+    public List<WeightUnit> Units { get; set; }
+    [Newtonsoft.Json.JsonIgnore]
+    public string Secret { get; set; }
+    public Unreadable Broken { get; set; }
+}
+
+public class Unreadable
+{
+    public int Value => throw new InvalidOperationException("unreadable");
+}
+
 public class EntityTests
 {
     private static Product NewProduct()
@@ -70,6 +84,34 @@ public class EntityTests
         Assert.Equal(3, read.Quantity);
         Assert.Equal("green", read["Color"]?.ToString());
         Assert.Equal("China", read["Origin"]?.ToString());
+    }
+
+    [Fact]
+    public void ExpandableEntity_SetsEnumsFromNames()
+    {
+        var parcel = new Parcel();
+        parcel["unit"] = new Newtonsoft.Json.Linq.JValue("kilograms");
+        parcel["Units"] = new[] { "Pounds", "Kilograms" };
+
+        Assert.Equal(WeightUnit.Kilograms, parcel.Unit);
+        Assert.Equal(new[] { WeightUnit.Pounds, WeightUnit.Kilograms }, parcel.Units);
+    }
+
+    [Fact]
+    public void ExpandableEntity_NewtonsoftJsonSkipsIgnoredAndFailingValues()
+    {
+        var read = Newtonsoft.Json.JsonConvert.DeserializeObject<Parcel>("{\"Secret\":\"s3\",\"Unit\":\"Pounds\"}");
+        Assert.Null(read.Secret);
+        Assert.False(read.CustomFields.ContainsKey("Secret"));
+
+        var parcel = new Parcel { Broken = new Unreadable() };
+        parcel.AddCustomField("Faulty", new Unreadable());
+        parcel.AddCustomField("Color", "green");
+        var json = Newtonsoft.Json.Linq.JObject.Parse(Newtonsoft.Json.JsonConvert.SerializeObject(parcel));
+
+        Assert.Equal("green", (string)json["Color"]);
+        Assert.Null(json["Broken"]);
+        Assert.Null(json["Faulty"]);
     }
 
     [Fact]

@@ -561,9 +561,10 @@ namespace lorlaVel.Entities
             }
 
             // Values that already fit the property type, and null, skip conversion and go straight
-            // to the setter. A null aimed at a non-nullable value-type property reaches the
-            // setter's cast unconverted.
-            if (value != null && !prop.PropertyType.IsInstanceOfType(value))
+            // to the setter. A null aimed at a non-nullable value-type property sets its default.
+            if (value == null && prop.PropertyType.IsValueType && Nullable.GetUnderlyingType(prop.PropertyType) == null)
+                value = Activator.CreateInstance(prop.PropertyType);
+            else if (value != null && !prop.PropertyType.IsInstanceOfType(value))
             {
                 // Fast path: use cached TypeConverter when source type can convert
                 var typeConverter = GetCachedTypeConverter(prop.PropertyType);
@@ -740,15 +741,15 @@ namespace lorlaVel.Entities
                     // converts through int, and the boxed int is then accepted by the int? setter.
                     var nullableTargetType = Nullable.GetUnderlyingType(targetType) ?? targetType;
 
-                    // Enum.ToObject takes numeric values only. A string enum name makes it throw
-                    // ArgumentException, which the InvalidCastException catch below does not
-                    // handle, so that error reaches the caller.
+                    // Enum.ToObject takes numeric values only. A string enum name (or a JValue)
+                    // makes it throw ArgumentException, caught below so that the case-insensitive
+                    // enum parsing further down is reached.
                     if (nullableTargetType.IsEnum)
                         return Enum.ToObject(nullableTargetType, value);
 
                     return Convert.ChangeType(value, nullableTargetType);
                 }
-                catch (InvalidCastException)
+                catch (Exception e) when (e is InvalidCastException || e is ArgumentException)
                 {
                 }
             }

@@ -94,8 +94,9 @@ namespace lorlaVel.Entities
         }
 
         /// <summary>
-        /// Only properties with a setter qualify. A known name that is read-only is matched but
-        /// then skipped, so its JSON value is dropped rather than stored as a custom field.
+        /// Only properties with a setter and without either library's JsonIgnore qualify. A known
+        /// name that is read-only or ignored is matched but then skipped, so its JSON value is
+        /// dropped rather than stored as a custom field.
         /// </summary>
         private static Dictionary<string, PropertyInfo> GetWritableProperties(Type type)
         {
@@ -108,7 +109,9 @@ namespace lorlaVel.Entities
                         prop.Name != nameof(ExpandableEntity.CustomFields) &&
                         prop.Name != "CustomFieldList" &&
                         prop.Name != "ExtensionData" &&
-                        prop.Name != "NewtonsoftExtensionData")
+                        prop.Name != "NewtonsoftExtensionData" &&
+                        prop.GetCustomAttribute<JsonIgnoreAttribute>() == null &&
+                        prop.GetCustomAttribute<System.Text.Json.Serialization.JsonIgnoreAttribute>() == null)
                     {
                         // Indexer assignment means that if two properties differ only in case, the
                         // later one wins instead of throwing a duplicate-key error.
@@ -206,7 +209,7 @@ namespace lorlaVel.Entities
                             }
                         }
                     }
-                    catch
+                    catch (Exception) when (!_strictMode)
                     {
                         // Ignore CustomFieldList parsing errors
                     }
@@ -258,13 +261,16 @@ namespace lorlaVel.Entities
                     if (propValue != null || serializer.NullValueHandling == NullValueHandling.Include)
                     {
                         // The C# property name is written as-is. Naming strategies and
-                        // JsonProperty names are not applied here.
-                        writer.WritePropertyName(prop.Name);
+                        // JsonProperty names are not applied here. The value is serialized first,
+                        // so a value that fails leaves no name behind in the writer.
                         var converter = GetPropertyConverter(serializer, valueType, prop);
+                        var tokenWriter = new JTokenWriter();
                         if (converter != null && propValue != null)
-                            converter.WriteJson(writer, propValue, serializer);
+                            converter.WriteJson(tokenWriter, propValue, serializer);
                         else
-                            serializer.Serialize(writer, propValue);
+                            serializer.Serialize(tokenWriter, propValue);
+                        writer.WritePropertyName(prop.Name);
+                        tokenWriter.Token.WriteTo(writer);
                     }
                 }
                 catch
@@ -284,8 +290,10 @@ namespace lorlaVel.Entities
                     continue; // Already written as a known property
                 try
                 {
+                    var tokenWriter = new JTokenWriter();
+                    serializer.Serialize(tokenWriter, cf.Value);
                     writer.WritePropertyName(cf.Key);
-                    serializer.Serialize(writer, cf.Value);
+                    tokenWriter.Token.WriteTo(writer);
                 }
                 catch
                 {

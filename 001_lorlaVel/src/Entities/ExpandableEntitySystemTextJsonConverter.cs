@@ -74,7 +74,9 @@ namespace lorlaVel.Entities
                 {
                     if (prop.CanWrite && prop.GetIndexParameters().Length == 0 &&
                         prop.Name != nameof(ExpandableEntity.CustomFields) &&
-                        prop.Name != "CustomFieldList")
+                        prop.Name != "CustomFieldList" &&
+                        prop.GetCustomAttribute<Newtonsoft.Json.JsonIgnoreAttribute>() == null &&
+                        prop.GetCustomAttribute<System.Text.Json.Serialization.JsonIgnoreAttribute>() == null)
                     {
                         props[prop.Name] = prop;
                     }
@@ -208,8 +210,9 @@ namespace lorlaVel.Entities
                         // The naming policy is applied to known properties only. Custom field keys
                         // are written exactly as stored.
                         var propertyName = options.PropertyNamingPolicy?.ConvertName(prop.Name) ?? prop.Name;
+                        var element = JsonSerializer.SerializeToElement(propValue, prop.PropertyType, options);
                         writer.WritePropertyName(propertyName);
-                        JsonSerializer.Serialize(writer, propValue, prop.PropertyType, options);
+                        element.WriteTo(writer);
                     }
                 }
                 catch
@@ -227,11 +230,11 @@ namespace lorlaVel.Entities
                     continue; // Already written as a known property
                 try
                 {
+                    // The value is serialized by its runtime type, before its name is written, so
+                    // a value that fails leaves no name behind in the writer.
+                    var element = JsonSerializer.SerializeToElement(cf.Value, options);
                     writer.WritePropertyName(cf.Key);
-                    // The value is serialized by its runtime type. A failure after
-                    // WritePropertyName can leave the writer holding a property name with no
-                    // value.
-                    JsonSerializer.Serialize(writer, cf.Value, options);
+                    element.WriteTo(writer);
                 }
                 catch
                 {
@@ -259,8 +262,9 @@ namespace lorlaVel.Entities
                         return longVal;
                     if (element.TryGetDouble(out var doubleVal))
                         return doubleVal;
-                    // Reached only when TryGetDouble fails, for a number outside double's range.
-                    return element.GetDecimal();
+                    // Reached only when TryGetDouble fails, for a number outside double's range,
+                    // which is kept as its text.
+                    return element.TryGetDecimal(out var decimalVal) ? decimalVal : element.GetRawText();
                 case JsonValueKind.True:
                     return true;
                 case JsonValueKind.False:
