@@ -65,7 +65,7 @@ namespace LogViewer
 
 		/// <summary>
 		/// The search looks below the current node, then below each following sibling. At the last
-		/// sibling it wraps to the top node once. It stops after a second wrap or on coming back to
+		/// sibling it wraps to the root node once. It stops after a second wrap or on coming back to
 		/// the start.
 		/// </summary>
 		private void searchButton_Click(object sender, EventArgs e)
@@ -99,7 +99,7 @@ namespace LogViewer
 					wrapped = true;
 				}
 
-				startNode = startNode.NextNode ?? treeView.TopNode;
+				startNode = startNode.NextNode ?? treeView.Nodes[0];
 				if (startNode == _currentNode)
 				{
 					break;

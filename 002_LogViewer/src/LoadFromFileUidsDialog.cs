@@ -63,7 +63,8 @@ namespace LogViewer
 			_logFileUrls.Clear();
 
 			int readCount = 0;
-			int items = tbLogFileUids.Lines.Count();
+			var lines = tbLogFileUids.Lines.Where(line => !string.IsNullOrWhiteSpace(line)).ToList();
+			int items = lines.Count();
 			if (items == 0)
 			{
 				return;
@@ -77,10 +78,10 @@ namespace LogViewer
 			try
 			{
 				var logFileUids = new List<Guid>();
-				foreach (string item in tbLogFileUids.Lines)
+				foreach (string item in lines)
 				{
-					// A blank or malformed line throws here and aborts the load before _logs is
-					// cleared.
+					// Blank lines are skipped; a malformed line throws here and aborts the load
+					// before _logs is cleared.
 					logFileUids.Add(Guid.Parse(item));
 				}
 

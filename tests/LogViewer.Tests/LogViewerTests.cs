@@ -41,8 +41,13 @@ namespace LogViewer.Tests
 				var logs = new List<LogEvent> { Event("Old") };
 				using (var dialog = new LoadFromFileUidsDialog(new SCMService(http, service.Url), logs))
 				{
-					Field<TextBox>(dialog, "tbLogFileUids").Lines = new[] { "3f1c2a9e-7b4d-4e2a-9c61-0d5b8e2f4a10", "8d2e4b6f-1a3c-4f5e-8b7d-2c9e0a1f3b54" };
-					Invoke(dialog, "OkButton_Click");
+					Field<TextBox>(dialog, "tbLogFileUids").Lines = new[] { "3f1c2a9e-7b4d-4e2a-9c61-0d5b8e2f4a10", "", "8d2e4b6f-1a3c-4f5e-8b7d-2c9e0a1f3b54", "" };
+					// An error message box would wait for a click: close it, so the test fails instead.
+					using (var closer = new Timer { Interval = 3000, Enabled = true })
+					{
+						closer.Tick += (sender, args) => Application.OpenForms.Cast<Form>().Where(f => f != dialog).ToList().ForEach(f => f.Close());
+						Invoke(dialog, "OkButton_Click");
+					}
 				}
 
 				Assert.Equal(new[] { "Information", "Error", "Warning" }, logs.Select(l => l.EventType));
@@ -100,6 +105,25 @@ namespace LogViewer.Tests
 				Invoke(view, "searchButton_Click");
 				Assert.Equal("Sku : \"TEA-1\"", tree.SelectedNode.Text);
 				Assert.Contains("TEA-1", Field<TextBox>(view, "jsonText").Text);
+			}
+		}
+
+		[Fact]
+		public void JsonEntityView_SearchWrapsToTheRootWhenScrolled()
+		{
+			var json = "{\"Code\":\"1001\"," + string.Join(",", Enumerable.Range(1, 60).Select(i => "\"F" + i + "\":" + i)) + "}";
+			using (var view = new JsonEntityView(json))
+			{
+				view.Show();
+				var tree = Field<TreeView>(view, "treeView");
+				var last = tree.Nodes[0].LastNode;
+				tree.TopNode = last;
+				tree.SelectedNode = last;
+				Assert.NotSame(tree.Nodes[0], tree.TopNode);
+
+				Field<TextBox>(view, "searchText").Text = "code";
+				Invoke(view, "searchButton_Click");
+				Assert.Equal("Code : \"1001\"", tree.SelectedNode.Text);
 			}
 		}
 	}
