@@ -118,6 +118,18 @@ public class ConfigTests
         var readView = (QUAVAZO.Elements.UI.ListView)JsonConvert.DeserializeObject<QUAVAZOConfig>(viewJson, QUAVAZOSettings.Json).Definition;
         var shelf = Assert.Single(readView.Editors[0].Parameters);
         Assert.Equal(("Shelf", "A3"), (shelf.Code, shelf.Value));
+
+        var single = JsonConvert.SerializeObject(new Holder { Default = new() { Code = "Shelf", Value = "B1" } }, QUAVAZOSettings.Json);
+        var readHolder = JsonConvert.DeserializeObject<Holder>(single, QUAVAZOSettings.Json);
+        Assert.Equal(("Shelf", "B1"), (readHolder.Default.Code, readHolder.Default.Value));
+        Assert.Null(readHolder.Element);
+    }
+
+    private sealed class Holder
+    {
+        public QUAVAZOParameterValue Default { get; set; }
+        [JsonConverter(typeof(QUAVAZO.Converters.QUAVAZOElementJsonConverter))]
+        public DataSource Element { get; set; }
     }
 
     [Fact]

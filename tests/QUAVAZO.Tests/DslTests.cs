@@ -49,6 +49,17 @@ public class DslTests
             .SetEntity("shop", new Dictionary<string, object> { ["Address"] = new Dictionary<string, string> { ["City"] = "Oslo" } });
 
         Assert.True(Engine.EvaluateBool("s.CITY == 'oslo' && shop.address.city == 'oslo'", context));
+
+        var parent = new Node { Name = "root" };
+        parent.Children.Add(new Node { Name = "leaf", Parent = parent });
+        Assert.True(Engine.EvaluateBool("node.children[0].name == 'leaf'", context.SetEntity("node", parent)));
+    }
+
+    private sealed class Node
+    {
+        public string Name { get; set; }
+        public Node Parent { get; set; }
+        public List<Node> Children { get; } = new();
     }
 
     [Fact]
@@ -83,6 +94,20 @@ public class DslTests
 
         conditions.Any.RemoveAt(1);
         Assert.False(await Engine.EvaluateDslConditionsAsync(conditions, AccountContext()));
+
+        var onlyAll = new DSLConditions { All = { "account.tier == 'gold'" }, Any = null, None = null };
+        Assert.True((await Engine.EvaluateDslConditionsWithReportAsync(onlyAll, AccountContext())).Passed);
+    }
+
+    [Fact]
+    public void DefaultProperty_IsAddedToSimpleCollectionCallsOnly()
+    {
+        var context = AccountContext()
+            .SetEntity("channels", new List<object> { new Dictionary<string, object> { ["Code"] = "WEB" } })
+            .ConfigureDefaultPropertyEntities(new[] { "channels" });
+
+        Assert.True(Engine.EvaluateBool("Contains(channels, 'WEB')", context));
+        Assert.Equal("Contains(channels, string(7))", context.DefaultPropertyPreprocessor.Transform("Contains(channels, string(7))"));
     }
 
     private static QUAVAZODataDictionary Dictionary()
@@ -152,7 +177,7 @@ public class DslTests
         public Task<(bool Success, object? Value)> TryGetEntityAsync(object root)
         {
             Calls++;
-            return Task.FromResult<(bool, object?)>((true, new Dictionary<string, object> { ["Age"] = 30L }));
+            return Task.FromResult<(bool, object?)>((root != null, new Dictionary<string, object> { ["Age"] = 30L }));
         }
         public Task<(bool Success, object? Value)> TryGetEntityAsync(EntityIdentity identity) => TryGetEntityAsync((object)identity.Value);
     }
@@ -181,6 +206,10 @@ public class DslTests
         Assert.True(Engine.EvaluateBool("customer.age > limit", context));
         Assert.True(await Engine.EvaluateDslConditionsAsync(new DSLConditions { All = { "customer.age > 3" } }, context));
         Assert.Equal(1, adapter.Calls);
+
+        var later = new QuavazoEvaluationContext(new ServiceEntityAdapterRegistry().Register(adapter));
+        Assert.False(await later.EnsureEntityAsync("customer"));
+        Assert.True(await later.AddIdentity(EntityIdentity.ById("customer", 7)).EnsureEntityAsync("customer"));
     }
 
     [Fact]

@@ -41,6 +41,8 @@ public class ServiceTests
 
         var json = JObject.Parse(JsonConvert.SerializeObject(connection, QUAVAZO.Common.QUAVAZOSettings.Json));
         Assert.Equal("APIKey", (string)json["authentication"]["method"]);
+        var registered = JObject.Parse(JsonConvert.SerializeObject(apiKey, new QUAVAZO.Converters.AuthenticationConfigConverter()));
+        Assert.Equal("X-Key", (string)registered["HeaderName"]);
         Assert.Throws<JsonSerializationException>(() => JsonConvert.DeserializeObject<QUAVAZO.Elements.Data.DataSourceConnection>(
             "{\"authentication\":{\"headerName\":\"X\"}}", QUAVAZO.Common.QUAVAZOSettings.Json));
     }

@@ -10,6 +10,15 @@ namespace QUAVAZO.Converters;
 /// </summary>
 public class AuthenticationConfigConverter : JsonConverter
 {
+    /// <summary>
+    /// Set while WriteJson serialises, so the serializer writes the value itself instead of
+    /// handing it back to this converter.
+    /// </summary>
+    [ThreadStatic]
+    private static bool _writing;
+
+    public override bool CanWrite => !_writing;
+
     public override bool CanConvert(Type objectType) => typeof(AuthenticationConfig).IsAssignableFrom(objectType);
 
     public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
@@ -53,7 +62,15 @@ public class AuthenticationConfigConverter : JsonConverter
     public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
     {
         // Serialises with the caller's serializer, so its settings apply to the output.
-        var jo = JObject.FromObject(value, serializer);
-        jo.WriteTo(writer);
+        _writing = true;
+        try
+        {
+            var jo = JObject.FromObject(value, serializer);
+            jo.WriteTo(writer);
+        }
+        finally
+        {
+            _writing = false;
+        }
     }
 }

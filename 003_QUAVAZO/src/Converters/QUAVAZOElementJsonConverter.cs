@@ -32,6 +32,8 @@ namespace QUAVAZO.Converters
         public override QUAVAZOElement ReadJson(JsonReader reader, Type objectType, QUAVAZOElement existingValue,
             bool hasExistingValue, JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null) return null;
+
             var jo = JObject.Load(reader);
             // Creates the requested concrete type, so objectType must have a public parameterless
             // constructor.

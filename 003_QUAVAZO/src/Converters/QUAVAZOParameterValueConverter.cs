@@ -9,8 +9,8 @@ using QUAVAZO.Common;
 namespace QUAVAZO.Converters
 {
     /// <summary>
-    /// Accepts either an object of name/value pairs or an array of such objects, and always yields
-    /// a flat List&lt;QUAVAZOParameterValue&gt;.
+    /// Accepts either an object of name/value pairs or an array of such objects, and yields a flat
+    /// List&lt;QUAVAZOParameterValue&gt;, or its first value for a single QUAVAZOParameterValue.
     /// </summary>
     public class QUAVAZOParameterValueConverter : JsonConverter
     {
@@ -26,6 +26,9 @@ namespace QUAVAZO.Converters
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue,
             JsonSerializer serializer)
         {
+            if (objectType == typeof(QUAVAZOParameterValue))
+                return ((List<QUAVAZOParameterValue>)ReadJson(reader, typeof(List<QUAVAZOParameterValue>), existingValue, serializer)).FirstOrDefault();
+
             var token = JToken.Load(reader);
 
             if (token.Type == JTokenType.Array)
@@ -58,9 +61,9 @@ namespace QUAVAZO.Converters
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
-            // Assumes the value is a List; a single QUAVAZOParameterValue or another collection type
-            // would fail this cast. It is written in the object form that ReadJson reads.
-            var p = (List<QUAVAZOParameterValue>)value;
+            // A single QUAVAZOParameterValue is written as one pair, in the object form that
+            // ReadJson reads.
+            var p = value as IEnumerable<QUAVAZOParameterValue> ?? new[] { (QUAVAZOParameterValue)value };
             writer.WriteStartObject();
             foreach (var parameter in p)
             {

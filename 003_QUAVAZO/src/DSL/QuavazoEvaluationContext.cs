@@ -145,6 +145,11 @@ namespace QUAVAZO.DSL
                     _failedEntities.Remove(identity.EntityName);
                 }
             }
+            else
+            {
+                // A first identity also allows a retry of a lookup that failed without one.
+                _failedEntities.Remove(identity.EntityName);
+            }
             _identities[identity.EntityName] = identity;
             return this;
         }

@@ -115,7 +115,8 @@ public sealed class HandlebarsTemplateResolver : ITemplateResolver
         if (string.IsNullOrEmpty(template)) return Array.Empty<string>();
 
         var paths = new List<string>();
-        var matches = HandlebarPattern.Matches(template);
+        // Block comments ({{!-- --}}) are removed first, so tags inside them are not matched.
+        var matches = HandlebarPattern.Matches(Regex.Replace(template, @"\{\{!--.*?--\}\}", string.Empty, RegexOptions.Singleline));
 
         foreach (Match m in matches)
         {

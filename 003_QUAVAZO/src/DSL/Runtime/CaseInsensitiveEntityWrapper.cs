@@ -26,6 +26,13 @@ namespace QUAVAZO.DSL.Runtime
         private static readonly ConcurrentDictionary<Type, bool> _needsWrappingCache = new();
 
         /// <summary>
+        /// Objects whose conversion is under way on this thread. A property that points back to
+        /// one of them (a back-reference such as child.Parent) is left out, so a cycle ends.
+        /// </summary>
+        [ThreadStatic]
+        private static HashSet<object>? _converting;
+
+        /// <summary>
         /// Wrap an entity to make property access case-insensitive.
         /// </summary>
         /// <param name="entity">The entity to wrap</param>
@@ -126,6 +133,8 @@ namespace QUAVAZO.DSL.Runtime
                     .Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
                     .ToArray());
 
+            _converting ??= new HashSet<object>(ReferenceEqualityComparer.Instance);
+            _converting.Add(obj);
             foreach (var prop in properties)
             {
                 // A getter that throws drops just that property, so the key is absent instead of
@@ -133,6 +142,8 @@ namespace QUAVAZO.DSL.Runtime
                 try
                 {
                     var value = prop.GetValue(obj);
+                    if (value != null && _converting.Contains(value))
+                        continue;
                     var wrappedValue = WrapValue(value, lowercaseStrings);
 
                     // Add PascalCase name
@@ -150,6 +161,7 @@ namespace QUAVAZO.DSL.Runtime
                     // Skip properties that throw exceptions
                 }
             }
+            _converting.Remove(obj);
 
             return result;
         }

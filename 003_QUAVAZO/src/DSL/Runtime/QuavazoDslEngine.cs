@@ -419,16 +419,16 @@ namespace QUAVAZO.DSL.Runtime
 			}
 
 			// Unlike EvaluateDslConditionsAsync, this evaluates every All and None expression so
-			// that all failures are listed. Null groups throw here instead of being skipped.
-			foreach (var expr in conditions.All)
+			// that all failures are listed. Null groups pass, as there.
+			foreach (var expr in conditions.All ?? Enumerable.Empty<string>())
 			{
 				if (!EvaluateExpressionSafe(expr, context))
 					report.FailedAll.Add(expr);
 			}
 
-			// An empty Any group counts as passed.
-			bool anyPassed = conditions.Any.Count == 0;
-			foreach (var expr in conditions.Any)
+			// An empty or null Any group counts as passed.
+			bool anyPassed = (conditions.Any?.Count ?? 0) == 0;
+			foreach (var expr in conditions.Any ?? Enumerable.Empty<string>())
 			{
 				if (EvaluateExpressionSafe(expr, context))
 				{
@@ -444,7 +444,7 @@ namespace QUAVAZO.DSL.Runtime
 			if (anyPassed)
 				report.FailedAny.Clear();
 
-			foreach (var expr in conditions.None)
+			foreach (var expr in conditions.None ?? Enumerable.Empty<string>())
 			{
 				if (EvaluateExpressionSafe(expr, context))
 					report.FailedNone.Add(expr);

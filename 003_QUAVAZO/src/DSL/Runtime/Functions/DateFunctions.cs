@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace QUAVAZO.DSL.Runtime.Functions;
@@ -141,9 +142,9 @@ public static class DateFunctions
         if (val is DateTime dt) return dt;
         if (val is DateTimeOffset dto) return dto.UtcDateTime;
 
-        // String parsing uses the current culture. The parsed Kind is whatever TryParse yields,
-        // and no UTC conversion is applied to it.
-        if (val is string str && DateTime.TryParse(str, out var parsed))
+        // String parsing uses the current culture. A string without a zone is taken as UTC, and
+        // one with an offset is converted to UTC, to compare with UTC now.
+        if (val is string str && DateTime.TryParse(str, CultureInfo.CurrentCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out var parsed))
             return parsed;
 
         return null;

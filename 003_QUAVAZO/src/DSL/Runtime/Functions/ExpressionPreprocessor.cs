@@ -90,7 +90,7 @@ public class ExpressionPreprocessor
     {
         // Pattern: CONTAINS(EntityCollection, value) -> CONTAINS(EntityCollection, value, 'PropertyName')
         // This handles two-argument collection functions like Contains, ContainsAny, ContainsAll.
-        var pattern = @"(CONTAINS|ContainsAny|ContainsAll)\s*\(\s*([^,]+)\s*,\s*([^,\)]+)\s*\)";
+        var pattern = @"(CONTAINS|ContainsAny|ContainsAll)\s*\(\s*([^,]+)\s*,\s*([^,\(\)]+)\s*\)";
         // Only calls with exactly two simple arguments match. Commas or parentheses inside the
         // arguments prevent a match, so such calls stay unchanged.
         return Regex.Replace(

@@ -72,9 +72,9 @@ public static class FunctionHelpers
         if (val is bool b) return b;
         if (IsNumeric(val))
         {
-            // A numeric value is truthy when nonzero. A value that cannot convert to decimal, such
-            // as a NaN double, counts as false.
-            try { return Convert.ToDecimal(val) != 0; } catch { return false; }
+            // A numeric value is truthy when nonzero. A value that cannot convert to decimal is a
+            // NaN, which counts as false, or a float beyond the decimal range, which is nonzero.
+            try { return Convert.ToDecimal(val) != 0; } catch { return !double.IsNaN(Convert.ToDouble(val)); }
         }
         if (val is string s) return !string.IsNullOrEmpty(s);
         if (val is IEnumerable en)
