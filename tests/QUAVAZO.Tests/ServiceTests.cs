@@ -45,6 +45,7 @@ public class ServiceTests
         Assert.Equal("X-Key", (string)registered["HeaderName"]);
         Assert.Throws<JsonSerializationException>(() => JsonConvert.DeserializeObject<QUAVAZO.Elements.Data.DataSourceConnection>(
             "{\"authentication\":{\"headerName\":\"X\"}}", QUAVAZO.Common.QUAVAZOSettings.Json));
+        Assert.Null(JsonConvert.DeserializeObject<QUAVAZO.Elements.Data.DataSourceConnection>("{\"authentication\":null}", QUAVAZO.Common.QUAVAZOSettings.Json).Authentication);
     }
 
     [Fact]

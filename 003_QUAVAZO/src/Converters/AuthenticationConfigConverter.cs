@@ -23,6 +23,8 @@ public class AuthenticationConfigConverter : JsonConverter
 
     public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
     {
+        if (reader.TokenType == JsonToken.Null) return null;
+
         var obj = JObject.Load(reader);
 
         // The property name is matched case-insensitively. A missing discriminator is a hard
