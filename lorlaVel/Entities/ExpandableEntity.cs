@@ -869,8 +869,7 @@ namespace lorlaVel.Entities
                     // The flat-object expansion runs only when the value is still a JToken here. A
                     // plain dictionary or POCO is serialized as it stands and gets no Code/Value
                     // rewrite.
-                    jTokenValue = (Newtonsoft.Json.Linq.JToken)TransformForDeserialization(jTokenValue, targetType);
-                    value = jTokenValue;
+                    value = TransformForDeserialization(jTokenValue, targetType);
                 }
 
                 // Serialize and deserialize with transformed input

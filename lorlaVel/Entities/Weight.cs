@@ -6,10 +6,6 @@ namespace lorlaVel.Entities
     [System.Diagnostics.DebuggerDisplay("{Value} {Unit}")]
     public struct Weight : IEquatable<Weight>
     {
-        /// <summary>
-        /// Conversions use the literal 2.2046 rather than this field, so changing the field alone
-        /// does not change conversion results.
-        /// </summary>
         public static readonly decimal PoundsPerKilogram = 2.2046M;
         public decimal Value { get; }
         public WeightUnit Unit { get; }
@@ -93,9 +89,9 @@ namespace lorlaVel.Entities
             switch (unit)
             {
                 case WeightUnit.Kilograms:
-                    return this.Value / 2.2046M;
+                    return this.Value / PoundsPerKilogram;
                 case WeightUnit.Pounds:
-                    return this.Value * 2.2046M;
+                    return this.Value * PoundsPerKilogram;
                 default:
                     throw new InvalidOperationException("Unit not specified.");
             }
@@ -117,7 +113,7 @@ namespace lorlaVel.Entities
             if (obj == null)
                 return false;
 
-            return obj is Weight && this.Equals((Weight) obj);
+            return obj is Weight other && this.Equals(other);
         }
 
         public override int GetHashCode()

@@ -105,10 +105,10 @@ namespace lorlaVel.Utilities
         /// Collections are checked by Count without enumerating; other sequences are probed with
         /// Any, which starts one enumeration.
         /// </summary>
-        public static bool IsNullOrEmpty<T>(this IEnumerable<T> enumberable) =>
-            enumberable == null || (enumberable is ICollection<T> enumCollection
+        public static bool IsNullOrEmpty<T>(this IEnumerable<T> enumerable) =>
+            enumerable == null || (enumerable is ICollection<T> enumCollection
                 ? enumCollection.Count == 0
-                : !enumberable.Any());
+                : !enumerable.Any());
 
         /// <summary>
         /// One pass puts every item into exactly one of the two lists, keeping source order in
