@@ -34,7 +34,7 @@ namespace LogViewer
 			this.mainContainer = new System.Windows.Forms.SplitContainer();
 			this.treeContainer = new System.Windows.Forms.SplitContainer();
 			this.panel1 = new System.Windows.Forms.Panel();
-			this.seachButton = new System.Windows.Forms.Button();
+			this.searchButton = new System.Windows.Forms.Button();
 			this.searchText = new System.Windows.Forms.TextBox();
 			((System.ComponentModel.ISupportInitialize)(this.mainContainer)).BeginInit();
 			this.mainContainer.Panel1.SuspendLayout();
@@ -87,17 +87,17 @@ namespace LogViewer
 			// panel1
 			// 
 			this.panel1.BackColor = System.Drawing.SystemColors.Window;
-			this.panel1.Controls.Add(this.seachButton);
+			this.panel1.Controls.Add(this.searchButton);
 			this.panel1.Controls.Add(this.searchText);
 			resources.ApplyResources(this.panel1, "panel1");
 			this.panel1.Name = "panel1";
 			// 
-			// seachButton
+			// searchButton
 			// 
-			resources.ApplyResources(this.seachButton, "seachButton");
-			this.seachButton.Name = "seachButton";
-			this.seachButton.UseVisualStyleBackColor = true;
-			this.seachButton.Click += new System.EventHandler(this.searchButton_Click);
+			resources.ApplyResources(this.searchButton, "searchButton");
+			this.searchButton.Name = "searchButton";
+			this.searchButton.UseVisualStyleBackColor = true;
+			this.searchButton.Click += new System.EventHandler(this.searchButton_Click);
 			// 
 			// searchText
 			// 
@@ -135,6 +135,6 @@ namespace LogViewer
 		private System.Windows.Forms.SplitContainer treeContainer;
 		private System.Windows.Forms.Panel panel1;
 		private System.Windows.Forms.TextBox searchText;
-		private System.Windows.Forms.Button seachButton;
+		private System.Windows.Forms.Button searchButton;
 	}
 }

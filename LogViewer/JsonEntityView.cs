@@ -119,15 +119,15 @@ namespace LogViewer
 				return false;
 			}
 
-			foreach (TreeNode rootNode in currentNode.Nodes)
+			foreach (TreeNode childNode in currentNode.Nodes)
 			{
-				if (rootNode.Text?.ToLowerInvariant().Contains(value.ToLowerInvariant()) ?? false)
+				if (childNode.Text?.ToLowerInvariant().Contains(value.ToLowerInvariant()) ?? false)
 				{
-					treeView.SelectedNode = rootNode;
+					treeView.SelectedNode = childNode;
 					return true;
 				}
 
-				if (SearchNodes(rootNode, value))
+				if (SearchNodes(childNode, value))
 				{
 					return true;
 				}
@@ -196,9 +196,8 @@ namespace LogViewer
 				TreeNode valueNode = inTreeNode.Nodes[inTreeNode.Nodes.Add(new TreeNode(token.ToString()))];
 				valueNode.Tag = token;
 			}
-			else if (token is JObject)
+			else if (token is JObject jsonObject)
 			{
-				var jsonObject = (JObject)token;
 				foreach (var property in jsonObject.Properties())
 				{
 					// HasValues is false for an empty object or array, so those are shown as
@@ -216,9 +215,8 @@ namespace LogViewer
 					}
 				}
 			}
-			else if (token is JArray)
+			else if (token is JArray jsonArray)
 			{
-				var jsonArray = (JArray)token;
 				for (int i = 0; i < jsonArray.Count; i++)
 				{
 					// Items are labelled by index; a scalar item gets one child holding its value.

@@ -35,7 +35,7 @@ namespace LogViewer
 			this.tbLogFileUids = new System.Windows.Forms.TextBox();
 			this.label1 = new System.Windows.Forms.Label();
 			this.loadFilesProgressBar = new System.Windows.Forms.ProgressBar();
-			this.O = new System.Windows.Forms.Label();
+			this.progressLabel = new System.Windows.Forms.Label();
 			this.SuspendLayout();
 			// 
 			// btnReadLogFiles
@@ -94,14 +94,14 @@ namespace LogViewer
 			this.loadFilesProgressBar.Size = new System.Drawing.Size(293, 21);
 			this.loadFilesProgressBar.TabIndex = 11;
 			// 
-			// O
+			// progressLabel
 			// 
-			this.O.AutoSize = true;
-			this.O.Location = new System.Drawing.Point(15, 376);
-			this.O.Name = "O";
-			this.O.Size = new System.Drawing.Size(57, 14);
-			this.O.TabIndex = 12;
-			this.O.Text = "Progress:";
+			this.progressLabel.AutoSize = true;
+			this.progressLabel.Location = new System.Drawing.Point(15, 376);
+			this.progressLabel.Name = "progressLabel";
+			this.progressLabel.Size = new System.Drawing.Size(57, 14);
+			this.progressLabel.TabIndex = 12;
+			this.progressLabel.Text = "Progress:";
 			// 
 			// LoadFromFileUidsDialog
 			// 
@@ -110,7 +110,7 @@ namespace LogViewer
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.CancelButton = this.btnCancel;
 			this.ClientSize = new System.Drawing.Size(514, 404);
-			this.Controls.Add(this.O);
+			this.Controls.Add(this.progressLabel);
 			this.Controls.Add(this.loadFilesProgressBar);
 			this.Controls.Add(this.label1);
 			this.Controls.Add(this.tbLogFileUids);
@@ -135,6 +135,6 @@ namespace LogViewer
 		private System.Windows.Forms.TextBox tbLogFileUids;
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.ProgressBar loadFilesProgressBar;
-		private System.Windows.Forms.Label O;
+		private System.Windows.Forms.Label progressLabel;
 	}
 }

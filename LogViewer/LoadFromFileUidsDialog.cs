@@ -112,7 +112,7 @@ namespace LogViewer
 						if (text != null)
 						{
 							IEnumerable<LogEvent> newLogs = JsonConvert.DeserializeObject<IEnumerable<LogEvent>>(text);
-							_logs.AddRange(newLogs as List<LogEvent>);
+							_logs.AddRange(newLogs);
 						}
 					}
 				}

@@ -98,7 +98,7 @@ namespace LogViewer.Tests
 				var tree = Field<TreeView>(view, "treeView");
 				var root = tree.Nodes[0];
 
-				Assert.Equal("Search", Field<Button>(view, "seachButton").Text);
+				Assert.Equal("Search", Field<Button>(view, "searchButton").Text);
 				Assert.Equal(new[] { "Code : \"1001\"", "Lines", "Total : 42.5" }, root.Nodes.Cast<TreeNode>().Select(n => n.Text));
 
 				Field<TextBox>(view, "searchText").Text = "sku";
