@@ -1,4 +1,4 @@
-// The namespace that FieldDefinition.2.cs names for its serialization helpers; it holds none yet.
+// The namespace that FieldDefinition.cs names for its serialization helpers; it holds none yet.
 namespace QUAVAZO.DataDictionary.Serialization
 {
 }

@@ -5,7 +5,7 @@ namespace QUAVAZO.Elements.UI;
 /// <summary>
 /// Chooses an editor from the value of ConditionField; DefaultEditor covers unmatched values.
 /// </summary>
-public partial class ConditionalEdtor
+public partial class ConditionalEditor
 {
     /// <summary>
     /// True if the editor should change based on some state of an operational resource.
@@ -21,7 +21,7 @@ public partial class ConditionalEdtor
     public List<EditorCondition> Conditions { get; set; }
     public string? DefaultEditor { get; set; }
 
-    public ConditionalEdtor()
+    public ConditionalEditor()
     {
         Conditions = new List<EditorCondition>();
     }

@@ -12,7 +12,7 @@ namespace QUAVAZO.Elements.UI
         public bool Active { get; set; }
         public List<string> CanView { get; set; }
         public List<string> CanEdit { get; set; }
-        public ConditionalEdtor ConditionalEditor { get; set; }
+        public ConditionalEditor ConditionalEditor { get; set; }
 
         /// <summary>
         /// All three members start non-null, so an empty module still has an empty editor rather
@@ -22,7 +22,7 @@ namespace QUAVAZO.Elements.UI
         {
             CanView = new List<string>();
             CanEdit = new List<string>();
-            ConditionalEditor = new ConditionalEdtor();
+            ConditionalEditor = new ConditionalEditor();
         }
     }
 }
