@@ -282,15 +282,13 @@ namespace QUAVAZO.Converters
                 {
                     case JObject jsonValue:
                         {
-                            var deConds = jsonValue.ToObject<T>(serializer);
-                            element[fieldName] = deConds;
+                            element[fieldName] = jsonValue.ToObject<T>(serializer);
                             break;
                         }
                     case IDictionary<string, object> dict:
                         {
                             // Convert dictionary object to JSON
-                            var jObject = JObject.FromObject(dict).ToObject<T>(serializer);
-                            element[fieldName] = jObject;
+                            element[fieldName] = JObject.FromObject(dict).ToObject<T>(serializer);
                             break;
                         }
                 }

@@ -32,7 +32,7 @@ public class ResolvedSchema
     public void AddSchemaDefinition(SchemaDefinition schemaDefinition)
     {
         // Fails when the definition or its ResourceType is null or whitespace.
-        Guard.NotNullOrWhitespace(schemaDefinition?.ResourceType, "ResouceType", "ResourceType required for schema definition.");
+        Guard.NotNullOrWhitespace(schemaDefinition?.ResourceType, "ResourceType", "ResourceType required for schema definition.");
 
         // A later definition for the same resource type replaces the earlier one.
         SchemaDefinitions[schemaDefinition.ResourceType] = schemaDefinition;

@@ -49,8 +49,7 @@ namespace QUAVAZO.DSL.DataAdapters.GraphQLAdapter
 
             var result = await _client.ExecuteAsync(query, variables, ct).ConfigureAwait(false);
             var data = result?["data"] as JObject;
-            var rootObj = data?[rootField] as JObject;
-            return rootObj;
+            return data?[rootField] as JObject;
         }
 
         private string BuildSelection(IEntityDefinition entity, IEnumerable<IFieldReference> fields)

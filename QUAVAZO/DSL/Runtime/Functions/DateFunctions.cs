@@ -30,8 +30,7 @@ public static class DateFunctions
             // The single-argument form counts months. ToInt throws on null and on values that
             // don't fit in an int.
             var months = FunctionHelpers.ToInt(args[0]);
-            var result = now.AddMonths(months);
-            return result;
+            return now.AddMonths(months);
         }
         else if (args.Length == 2)
         {
